@@ -154,6 +154,7 @@ public class Game : MonoBehaviour
 
             // Kick off the initialisation process.
             Unibiller.Initialise();
+            IAPStarted = true;
         }
 
         DontRemove = new List<int>();

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Pack
+{
+    public Puzzle[] puzzles;
+}
