@@ -51,6 +51,20 @@ public static class Unibiller
         onBillerReady?.Invoke (UnibillState.SUCCESS);
     }
 
+    // For the tests: a fresh biller, with no handlers, items or purchases, that answers unpaid.
+    public static void Reset ()
+    {
+        onBillerReady = null;
+        onTransactionsRestored = null;
+        onPurchaseFailed = null;
+        onPurchaseCompleteEvent = null;
+        onPurchaseDeferred = null;
+        AcceptsPayment = false;
+        Initialised = false;
+        AllPurchasableItems = new PurchasableItem[0];
+        purchases.Clear ();
+    }
+
     public static void initiatePurchase (string purchasableId, string developerPayload)
     {
         PurchasableItem item = GetPurchasableItemById (purchasableId);
