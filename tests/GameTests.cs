@@ -144,6 +144,11 @@ public class GameTests
         Click ("NEXT LEVEL");
         Assert.Equal (4, PlayerPrefs.GetInt ("PlusLetters"));
 
+        StartLevel (1, 1);
+        Spell (Answer);
+        Click ("NEXT LEVEL");
+        Assert.Equal (10, PlayerPrefs.GetInt ("UnlockedLevels"));
+
         PlayerPrefs.SetInt ("UnlockedLevels", 19);
         StartLevel (1, 20);
         Spell (Answer);
@@ -156,8 +161,14 @@ public class GameTests
         Assert.Contains ("Sound: pack complete", output.ToString ());
         Click ("MAIN MENU");
         Assert.True (Shows ("Pack 2", "gPack"));
+        Assert.Equal (0, PlayerPrefs.GetInt ("UnlockedLevels"));
 
         PlayerPrefs.SetInt ("UnlockedLevels", 24);
+        StartLevel (1, 25);
+        Spell (Answer);
+        Click ("MAIN MENU");
+        Assert.Equal (24, PlayerPrefs.GetInt ("UnlockedLevels"));
+
         StartLevel (2, 25);
         Spell (Answer);
         Click ("MAIN MENU");
@@ -177,6 +188,21 @@ public class GameTests
         Assert.Equal (answer [revealed], slots [revealed]);
         Assert.Equal (Sorted (tiles), Sorted (Tiles () + slots));
         Assert.Equal (2, PlayerPrefs.GetInt ("PlusLetters"));
+
+        Spell (new string (Tiles ().Where (c => c != ' ').Take (answer.Length - 1).ToArray ()));
+        Click (null, "powerUpStyl");
+        Assert.Equal (2, PlayerPrefs.GetInt ("PlusLetters"));
+
+        PlayerPrefs.SetInt ("PlusLetters", 20);
+        StartLevel (1, 1);
+        Spell (answer.Substring (0, answer.Length - 2));
+        Click (null, "powerUpStyl");
+        for (int i = 0; i < 19 && Slots ().EndsWith (" "); i++)
+        {
+            Click (answer.Substring (answer.Length - 2, 1), "button2");
+            Click (null, "powerUpStyl");
+        }
+        Assert.Equal (answer [answer.Length - 1], Slots () [answer.Length - 1]);
 
         PlayerPrefs.SetInt ("PlusLetters", 0);
         StartLevel (1, 1);

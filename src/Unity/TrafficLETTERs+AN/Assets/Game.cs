@@ -132,7 +132,8 @@ public class Game : MonoBehaviour
         }
         else
             CurrentPuzzle++;
-        PlayerPrefs.SetInt ("UnlockedLevels", CurrentPuzzle);
+        if (PlayerPrefs.GetInt ("UnlockedPacks") <= CurrentPack && CurrentPuzzle > PlayerPrefs.GetInt ("UnlockedLevels"))
+            PlayerPrefs.SetInt ("UnlockedLevels", CurrentPuzzle);
     }
 
     private void PresetPuzzle ()
@@ -245,7 +246,10 @@ public class Game : MonoBehaviour
             {
                 AudioSource.PlayClipAtPoint (WinningSounds [WinningSounds.Length - 1], new Vector3 (0, 0, 0));
                 if (CurrentPack + 1 > UnlockedPacks)
+                {
                     UnlockedPacks++;
+                    PlayerPrefs.SetInt ("UnlockedLevels", 0);
+                }
                 PlayerPrefs.SetInt ("UnlockedPacks", UnlockedPacks);
             }
             Won = true;
@@ -487,7 +491,9 @@ public class Game : MonoBehaviour
                     if (cPlayerAnswer [i] == ' ' && cAnswerLetters [i] != ' ')
                         att.Add (i);
                 }
-                int nRan = UnityEngine.Random.Range (0, att.Count - 1);
+                if (att.Count == 0)
+                    return;
+                int nRan = UnityEngine.Random.Range (0, att.Count);
                 cPlayerAnswer [att [nRan]] = cAnswerLetters [att [nRan]];
                 charPlaceHolder = cPlayerAnswer [att [nRan]];
                 for (int t = 0; t < cAllLetters.Length; t++)
