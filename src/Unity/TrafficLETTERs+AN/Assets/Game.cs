@@ -524,43 +524,43 @@ public class Game : MonoBehaviour
                 {
                     BombsPowerUps--;
                     PlayerPrefs.SetInt ("BombLetters", BombsPowerUps);
-                    List<char> xxx = new List<char>();
-                    List<int> yyy = new List<int>();
+                    List<char> previousAnswer = new List<char>();
+                    List<int> keptTiles = new List<int>();
                     for (int i = 0; i < nAnswerCharacters; i++)
                     {
-                        xxx.Add (cPlayerAnswer [i]);
+                        previousAnswer.Add (cPlayerAnswer [i]);
                         if (cPlayerAnswer [i] != ' ')
                             ReAddLetter (i);
                     }
-                    Debug.Log (xxx [0]);
+                    Debug.Log (previousAnswer [0]);
                     for (int i = 0; i < cAnswerLetters.Length; i++)
                     {
-                        for (int t = 0; t < 14; t++)
+                        for (int t = 0; t < cAllLetters.Length; t++)
                         {
-                            if (cAnswerLetters [i] == cAllLetters [t] && Available (t, yyy))
+                            if (cAnswerLetters [i] == cAllLetters [t] && Available (t, keptTiles))
                             {
-                                yyy.Add (t);
+                                keptTiles.Add (t);
                                 break;
                             }
                         }
                     }
-                    for (int a = 0; a < 14; a++)
+                    for (int a = 0; a < cAllLetters.Length; a++)
                     {
-                        for (int b = 0; b < yyy.Count; b++)
+                        for (int b = 0; b < keptTiles.Count; b++)
                         {
-                            if (yyy [b] == a)
+                            if (keptTiles [b] == a)
                                 break;
                             
-                            else if (b == yyy.Count - 1)
+                            else if (b == keptTiles.Count - 1)
                                 cAllLetters [a] = ' ';
                         }
                     }
-                    for (int i = 0; i < xxx.Count; i++)
+                    for (int i = 0; i < previousAnswer.Count; i++)
                     {
-                        if (xxx [i] == cAnswerLetters [i])
+                        if (previousAnswer [i] == cAnswerLetters [i])
                         {
                             cPlayerAnswer [i] = cAnswerLetters [i];
-                            for (int a = 0; a < 14; a++)
+                            for (int a = 0; a < cAllLetters.Length; a++)
                             {
                                 if (cAllLetters [a] == cAnswerLetters [i])
                                 {
