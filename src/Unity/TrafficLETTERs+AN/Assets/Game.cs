@@ -468,11 +468,11 @@ public class Game : MonoBehaviour
 
     private void DisplayImage ()
     {
-        GUIStyle ii = new GUIStyle (GUI.skin.label);
-        ii.normal.background = AllPuzzles [CurrentPuzzle].Image;
-        int o = (Screen.width - (IconSize + 10) * 2);
-        int Om1 = (Screen.height - (IconSize * 4 + 20) - Screen.height / 9 - 50);
-        GUI.Box (new Rect ( (IconSize + 10), Screen.height / 9 + 20, o, Om1), string.Empty, ii);
+        GUIStyle imageStyle = new GUIStyle (GUI.skin.label);
+        imageStyle.normal.background = AllPuzzles [CurrentPuzzle].Image;
+        int imageWidth = (Screen.width - (IconSize + 10) * 2);
+        int imageHeight = (Screen.height - (IconSize * 4 + 20) - Screen.height / 9 - 50);
+        GUI.Box (new Rect ( (IconSize + 10), Screen.height / 9 + 20, imageWidth, imageHeight), string.Empty, imageStyle);
         GUI.skin.label.alignment =  TextAnchor.LowerCenter;
         GUI.skin.label.normal.textColor = Color.black;
         GUI.skin.label.fontSize =  Screen.width / 16;
@@ -484,21 +484,20 @@ public class Game : MonoBehaviour
         {
             if (LetterPowerUps > 0)
             {
-                char charPlaceHolder = '_';
-                List<int> att = new List<int>();
+                List<int> emptySlots = new List<int>();
                 for (int i = 0; i < nAnswerCharacters; i++)
                 {
                     if (cPlayerAnswer [i] == ' ' && cAnswerLetters [i] != ' ')
-                        att.Add (i);
+                        emptySlots.Add (i);
                 }
-                if (att.Count == 0)
+                if (emptySlots.Count == 0)
                     return;
-                int nRan = UnityEngine.Random.Range (0, att.Count);
-                cPlayerAnswer [att [nRan]] = cAnswerLetters [att [nRan]];
-                charPlaceHolder = cPlayerAnswer [att [nRan]];
+                int nRan = UnityEngine.Random.Range (0, emptySlots.Count);
+                cPlayerAnswer [emptySlots [nRan]] = cAnswerLetters [emptySlots [nRan]];
+                char revealedLetter = cPlayerAnswer [emptySlots [nRan]];
                 for (int t = 0; t < cAllLetters.Length; t++)
                 {
-                    if (charPlaceHolder == cAllLetters [t])
+                    if (revealedLetter == cAllLetters [t])
                     {
                         cAllLetters [t] = ' ';
                         break;
