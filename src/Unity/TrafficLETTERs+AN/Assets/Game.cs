@@ -364,9 +364,8 @@ public class Game : MonoBehaviour
 
     private void MainMenu ()
     {
-        GUIStyle a = GUI.skin.button;
 		GUI.skin.box.alignment = TextAnchor.MiddleCenter;
-        a.alignment = TextAnchor.MiddleCenter;
+        GUI.skin.button.alignment = TextAnchor.MiddleCenter;
         int EachButton = Screen.height / AllPacks.Length - 15;
         for (int i = 1; i < AllPacks.Length + 1; i++)
         {
@@ -592,39 +591,37 @@ public class Game : MonoBehaviour
         return true;
     }
 
-    private GUIStyle puzzleIcon (int l, int x)
+    private GUIStyle puzzleIcon (int unlockedLevels, int level)
     {
-        if (l > x || PlayerPrefs.GetInt ("UnlockedPacks") > CurrentPack)
+        if (unlockedLevels > level || PlayerPrefs.GetInt ("UnlockedPacks") > CurrentPack)
             return unlocked;
         else
             return currentLevelStyle;
     }
 
-    private string leveltext (int s)
+    private string leveltext (int level)
     {
-        if (PlayerPrefs.GetInt ("UnlockedLevels") > s || PlayerPrefs.GetInt ("UnlockedPacks") > CurrentPack)
+        if (PlayerPrefs.GetInt ("UnlockedLevels") > level || PlayerPrefs.GetInt ("UnlockedPacks") > CurrentPack)
             return "";
         else
-            return (s + 1).ToString ();
+            return (level + 1).ToString ();
     }
 
     private void PuzzleMenu ()
     {
         ScreenTop.fontSize = Mathf.RoundToInt (Screen.width / 12.8f);
-        GUIStyle l = currentLevelStyle;
-        int k = Mathf.RoundToInt(Screen.width / 10);
-        locked.fontSize = l.fontSize = k;
+        locked.fontSize = currentLevelStyle.fontSize = Mathf.RoundToInt(Screen.width / 10);
         GUI.Box (new Rect (0, 0, Screen.width, Screen.height / 9), sSelectLevel, ScreenTop);
         int UnlockedPacks = PlayerPrefs.GetInt ("UnlockedPacks");
         int UnlockedLevels = PlayerPrefs.GetInt ("UnlockedLevels");
         IconSize = (Screen.width - 5) / 7 - 5;
-        int stupid = (IconSize * 5 + 25) / 4;
+        int gridLeft = (IconSize * 5 + 25) / 4;
 		if (GUI.Button(new Rect (5,5, (Screen.height/13), (Screen.height/13)), string.Empty, back))
 		{
 			PuzzleSelection = false;
 		}
         int YPos = Screen.height - Screen.height / 9;
-        GUI.BeginGroup (new Rect (stupid, YPos - IconSize * 7, Screen.width, Screen.height));
+        GUI.BeginGroup (new Rect (gridLeft, YPos - IconSize * 7, Screen.width, Screen.height));
         int t = 0;
         for (int i = 0; i < 5; i++)
         {
