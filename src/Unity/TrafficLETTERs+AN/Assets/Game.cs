@@ -29,8 +29,8 @@ public class Game : MonoBehaviour
     public int LetterPowerUps;
     public int BombsPowerUps;
     private float ShakeOffset = 0;
-    private float ShakeOffseta = 0;
-    private float ShakeOffsetb = 0;
+    private float ShakeOffsetReveal = 0;
+    private float ShakeOffsetBomb = 0;
     private float time = 0f;
     private float nInputArea;
 
@@ -62,9 +62,9 @@ public class Game : MonoBehaviour
     public GUIStyle locked;
     public GUIStyle currentLevelStyle;
 
-    private bool shakea;
-    private bool shakeb;
-    private int r;
+    private bool shakeReveal;
+    private bool shakeBomb;
+    private int shakeTurn;
 
     public string sWellDone = "WELL DONE";
     public string sNextLevel = "NEXT LEVEL";
@@ -236,9 +236,9 @@ public class Game : MonoBehaviour
 
     private void WinningCondition ()
     {
-        string si = new String (cPlayerAnswer);
-        string so = new String (cAnswerLetters);
-        if (String.Compare (si, so) == 0)
+        string playerAnswer = new String (cPlayerAnswer);
+        string answer = new String (cAnswerLetters);
+        if (String.Compare (playerAnswer, answer) == 0)
         {
             if (CurrentPuzzle != 24)
                 AudioSource.PlayClipAtPoint (WinningSounds [UnityEngine.Random.Range (0, WinningSounds.Length - 1)], new Vector3 (0, 0, 0));
@@ -427,8 +427,8 @@ public class Game : MonoBehaviour
             {
                 AddLetter (i);
 				nextShake = Time.time + 40f;
-				shakea = false;
-				shakeb = false;
+				shakeReveal = false;
+				shakeBomb = false;
             }
         }
 
@@ -438,8 +438,8 @@ public class Game : MonoBehaviour
             {
                 AddLetter (i + 7);
 				nextShake = Time.time + 40f;
-				shakea = false;
-				shakeb = false;
+				shakeReveal = false;
+				shakeBomb = false;
             }
         }
         GUI.EndGroup ();
@@ -479,7 +479,7 @@ public class Game : MonoBehaviour
 		GUI.skin.label.alignment = TextAnchor.UpperRight;
         GUI.skin.label.fontSize = 0;
         GUI.skin.label.normal.textColor = Color.white;
-        if (GUI.Button (new Rect (Screen.width - Mathf.RoundToInt ((Screen.width) / 8.5f), Screen.height / 9 + 20 + ShakeOffseta, Mathf.RoundToInt ((Screen.width) / 8.5f), Mathf.RoundToInt ((Screen.height) / 8.5f)), LetterPowerUps.ToString (), powerUpStyl))
+        if (GUI.Button (new Rect (Screen.width - Mathf.RoundToInt ((Screen.width) / 8.5f), Screen.height / 9 + 20 + ShakeOffsetReveal, Mathf.RoundToInt ((Screen.width) / 8.5f), Mathf.RoundToInt ((Screen.height) / 8.5f)), LetterPowerUps.ToString (), powerUpStyl))
         {
             if (LetterPowerUps > 0)
             {
@@ -514,7 +514,7 @@ public class Game : MonoBehaviour
             }
         }
 
-        if (GUI.Button (new Rect (Screen.width - Mathf.RoundToInt ((Screen.width) / 8.5f), Screen.height / 9 + Mathf.RoundToInt ((Screen.height) / 8.5f) * 1.4f + 20 + ShakeOffsetb, Mathf.RoundToInt ((Screen.width) / 8.5f), Mathf.RoundToInt ((Screen.height) / 8.5f)), BombsPowerUps.ToString (), BombStyle))
+        if (GUI.Button (new Rect (Screen.width - Mathf.RoundToInt ((Screen.width) / 8.5f), Screen.height / 9 + Mathf.RoundToInt ((Screen.height) / 8.5f) * 1.4f + 20 + ShakeOffsetBomb, Mathf.RoundToInt ((Screen.width) / 8.5f), Mathf.RoundToInt ((Screen.height) / 8.5f)), BombsPowerUps.ToString (), BombStyle))
         {
             if (LetterBomb)
             {
@@ -647,15 +647,15 @@ public class Game : MonoBehaviour
 
     private void startshake ()
     {
-		if (r == 0)
+		if (shakeTurn == 0)
 		{
-			shakea = true;
-			r = 1;
+			shakeReveal = true;
+			shakeTurn = 1;
 		}
 		else
 		{
-			shakeb = true;
-			r = 0;
+			shakeBomb = true;
+			shakeTurn = 0;
 		}
     }
 
@@ -698,23 +698,23 @@ public class Game : MonoBehaviour
             if (Time.time > (time + 0.5f))
                 shake = false;
         }
-		else if (shakea)
+		else if (shakeReveal)
 		{
 			float amount = Mathf.PingPong (Time.time, 0.2f) / 0.2f;
-			ShakeOffseta = Mathf.Lerp (0, ShakeAmount, amount);
+			ShakeOffsetReveal = Mathf.Lerp (0, ShakeAmount, amount);
 			if (Time.time > (nextShake + 3f))
 			{
-				shakea = false;
+				shakeReveal = false;
 				nextShake = Time.time + 6f;
 			}
 		}
-		else if (shakeb)
+		else if (shakeBomb)
 		{
 			float amount = Mathf.PingPong (Time.time, 0.2f) / 0.2f;
-			ShakeOffsetb = Mathf.Lerp (0, ShakeAmount, amount);
+			ShakeOffsetBomb = Mathf.Lerp (0, ShakeAmount, amount);
 			if (Time.time > (nextShake + 3f))
 			{
-				shakeb = false;
+				shakeBomb = false;
 				nextShake = Time.time + 6f;
 			}
 		}
