@@ -579,11 +579,11 @@ public class Game : MonoBehaviour
         }
     }
 
-    private bool Available (int i, List<int> ListInt)
+    private bool Available (int tile, List<int> keptTiles)
     {
-        for (int a = 0; a < ListInt.Count; a++)
+        for (int a = 0; a < keptTiles.Count; a++)
         {
-            if (ListInt [a] == i)
+            if (keptTiles [a] == tile)
             {
                 return false;
             }
@@ -818,8 +818,7 @@ public class Game : MonoBehaviour
 
         string[] localizedPrices = new string[5];
         string[] keys = new string[] { "4", "12", "30", "80", "200" };
-        int i;
-        for (i = 0; i < 5; i++)
+        for (int i = 0; i < 5; i++)
         {
             localizedPrices [i] = IAPPrices [i];
             if (Unibiller.Initialised)
